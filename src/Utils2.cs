@@ -1,0 +1,128 @@
+using UnityEngine;
+
+/// <summary>
+/// Collects components of type T, either under parent or across the whole scene, optionally
+/// filtered by exact name or by name prefix.
+/// </summary>
+public class Utils2<T> where T : Component
+{
+
+    // -------- TROVA UN OGGETTO DI TIPO T nel nome DENTRO CUI STANNO
+
+    public static T[] findObject(string name, Transform parent, bool includeInactive, bool stratsWith)
+    {
+
+        int k;
+        int cont = 0;
+        Object[] objs;
+        Component[] objs2;
+
+        T[] tsRet;
+
+
+        //se c'è un parent
+        if (parent != null)
+        {
+            //prende il primo che si incontra
+            objs2 = parent.GetComponentsInChildren(typeof(T), includeInactive);
+
+            //se c'è un nome preciso
+            if (name != null)
+            {
+
+                // Both passes start at index 1, so the first component GetComponentsInChildren
+                // returns is never included. The counting pass and the filling pass must keep the
+                // same start and filter, or the array size and the writes fall out of step.
+                for (k = 1; k < objs2.Length; k++)
+                {
+                    if (stratsWith == false)
+                    {
+                        if (objs2[k].transform.name == name)
+                            cont++;
+                    }
+                    else
+                    {
+                        // IndexOf returning 0 means the transform name starts with name.
+                        if (objs2[k].transform.name.IndexOf(name) == 0)
+                            cont++;
+                    }
+                }
+
+                tsRet = new T[cont]; //parte da 1, perchè??? non lo so, credo perchè il primo è il parent
+                cont = 0;
+                for (k = 1; k < objs2.Length; k++)
+                {
+                    if (stratsWith == false)
+                    {
+                        if (objs2[k].transform.name == name)
+                        {
+                            tsRet[cont++] = (T)objs2[k];
+                        }
+                    }
+                    else
+                    {
+                        if (objs2[k].transform.name.IndexOf(name) == 0)
+                        {
+                            tsRet[cont++] = (T)objs2[k];
+                        }
+                    }
+                }
+            }
+            else
+            {
+                tsRet = new T[objs2.Length - 1]; //parte da 1, perchè??? non lo so, credo perchè il primo è il parent
+                for (k = 1; k < objs2.Length; k++)
+                {
+                    tsRet[k - 1] = (T)objs2[k];
+                }
+            }
+            return tsRet;
+
+        }
+        else
+        {
+            // This branch matches only exact names; stratsWith and includeInactive have no effect
+            // here.
+            objs = Object.FindObjectsOfType(typeof(T));
+
+            if (objs == null)
+            {
+                MonoBehaviour.print("no obj found " + typeof(T));
+            }
+
+            if (name != null)
+            {
+                //conto solo quelli col nome esatto
+                for (k = 0; k < objs.Length; k++)
+                {
+                    if (!((objs[k] as Component).transform.name == name))
+                        continue;
+                    cont++;
+                }
+
+                tsRet = new T[cont];
+
+                cont = 0;
+                for (k = 0; k < objs.Length; k++)
+                {
+                    if (((objs[k] as Component).transform.name != name))
+                        continue;
+
+                    tsRet[cont++] = (T)(objs[k] as Component);
+                }
+            }
+            else
+            {
+                tsRet = new T[objs.Length];
+
+                for (k = 0; k < objs.Length; k++)
+                {
+                    tsRet[k] = (T)(objs[k] as Component);
+                }
+            }
+            return tsRet;
+        }
+    }
+
+
+}
