@@ -36,8 +36,9 @@ public class EulerUtils : MonoBehaviour {
 	
 	public static float getAngleY(Vector3 dest) {
 		float heigth = dest.y;
-		// Compares the vertical part against the full length; dest.magnitude includes y, so the
-		// angle is the true elevation.
+		// Compares the vertical part against the horizontal length, so the angle is the true
+		// elevation.
+		dest.y = 0;
 		dest = new Vector3 (0, heigth, dest.magnitude);
 		float angle = Vector3.Angle(Vector3.forward, dest);
 		if(dest.y < 0) angle = -angle;
@@ -99,11 +100,11 @@ public class EulerUtils : MonoBehaviour {
 	
 	public static float diffAngle(float a, float b) {
 		
-		// Values above 180 are mirrored: 350 becomes 10, so diffAngle(350,10) is 0.
+		// Values above 180 are wrapped: 350 becomes -10, so diffAngle(350,10) is 20.
 		if (a > 180)
-			a = 360 - a;
+			a = a - 360;
 		if (b > 180)
-			b = 360 - b;
+			b = b - 360;
 		
 		float c = b - a;
 		c = Mathf.Abs (c);

@@ -3,11 +3,13 @@
 /// </summary>
 public enum GameStatusEnum
 {
+    none,
     networkConfiguration,
     gameConfiguration,
     gameLevelLoading,
     gameLevelPreparation,
     gameReadyToStart,
+    countDown,
     gameStarting,
     gamePlaying,
     gamePause,

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Curves map t in 0..1 to points; f1 gives the direction at t, which offsets and orientation build
 /// on.
 /// </summary>
-public interface SplineAbstract
+public partial interface SplineAbstract
 {
     /// <param name="t">between 0 and 1</param>
     Vector3 f(float t);

@@ -14,13 +14,16 @@ public class SplineUtils
         coef = 0;
         foreach (S s in splines)
         {
-            Vector3 temp = s.getSplinePositionCorrespondingToPosition(p);
+            Vector3 temp;
+            float t;
+            s.getSplinePositionCorrespondingToPosition(out temp, out t, p);
             float dist = (p - temp).magnitude;
             if (dist < minDist)
             {
                 sp = s;
                 minDist = dist;
                 pOnSpline = temp;
+                coef = t;
             }
         }
     }
