@@ -487,7 +487,7 @@ public class NetworkController : MonoBehaviour
 	[RPC]
 	public void setValueToNetworkInputDictionary(string key, string value)
 	{
-			NetworkMemory.input[key] = value;
+			((Dictionary<string,string>)NetworkMemory.input)[key] = value;
 	}
 	
 	
@@ -526,6 +526,8 @@ public class NetworkController : MonoBehaviour
 			GUIAElement.pressedButton = GUIAElement.temp_pressedButton = buttonName;
 			
 			Debug.Log(GUIAElement.temp_pressedButton);
+			
+			GUIAElement.temp_pressedButton = string.Empty;
 		}
 		else
 		{

@@ -75,4 +75,58 @@ public abstract class World
     }
 
     public static List<string> Log() { return Engine.TakeLog(); }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) Engine.Step();
+    }
+
+    /// <summary>Runs frames, sleeping a little, until the condition holds (for the game's wall-clock waits).</summary>
+    public static void Until(System.Func<bool> condition, float wallSeconds)
+    {
+        System.Diagnostics.Stopwatch w = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(w.Elapsed.TotalSeconds < wallSeconds, "timed out");
+            Engine.Step();
+            System.Threading.Thread.Sleep(2);
+        }
+    }
+
+    /// <summary>Clicks the button drawn with that text; the press is seen by Update in the next frame.</summary>
+    public static void Click(string text)
+    {
+        Vector2? at = Engine.FindButton(text);
+        Assert.True(at.HasValue, "no button '" + text + "' on the screen");
+        Engine.Click(at.Value);
+        Frames(2);
+    }
+
+    public static DrawnItem? Drawn(string text)
+    {
+        foreach (DrawnItem d in Engine.Screen)
+            if (d.text == text) return d;
+        return null;
+    }
+
+    /// <summary>A scene with the standalone NetworkBase (and so its NetworkController) plus what build adds, one frame run.</summary>
+    public static void Standalone(System.Action build)
+    {
+        Engine.AddScene("test", () =>
+        {
+            Scenes.Network(NetworkBase.ConnectionType.StandAlone);
+            Scenes.Sk();
+            build();
+        });
+        Engine.LoadScene(Engine.SceneIndex("test"));
+        Frames(1);
+    }
+}
+
+/// <summary>Records what Update sees in pressedButton, frame by frame.</summary>
+public class PressProbe : MonoBehaviour
+{
+    public List<string> seen = new List<string>();
+
+    void Update() { seen.Add(GUIAElement.pressedButton); }
 }

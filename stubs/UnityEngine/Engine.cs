@@ -501,13 +501,16 @@ namespace UnityEngine
                 Invoke(b, "Start", new object[0]);
             }
 
-            fixedAccumulator += Time.deltaTime;
+            float frameDelta = Time.deltaTime;
+            fixedAccumulator += frameDelta;
+            Time.deltaTime = FrameSeconds;
             while (fixedAccumulator >= FrameSeconds - 1e-6f)
             {
                 fixedAccumulator -= FrameSeconds;
                 Broadcast("FixedUpdate");
                 Physics.Simulate(FrameSeconds);
             }
+            Time.deltaTime = frameDelta;
 
             MouseMessages();
             Broadcast("Update");
@@ -683,6 +686,7 @@ namespace UnityEngine
             Time.timeScale = 1;
             Application.isPlaying = true;
             Input.Reset();
+            GUI.focus = null;
             PlayerPrefs.Reset();
             Network.Reset();
             RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f);

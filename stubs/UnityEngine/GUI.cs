@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public static class GUI
     {
-        static Rect? focus;
+        internal static Rect? focus;
 
         static bool Same(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 
