@@ -372,8 +372,8 @@ public class BoundUtils
             if(layerMask<0)
                 layerMask=-5;
             
-            // Checks against all layers, since layerMask is not passed to the query.
-            Collider[] colls =  Physics.OverlapSphere(result, emptyRadius);
+            // Only colliders on the layers of layerMask refuse the point.
+            Collider[] colls =  Physics.OverlapSphere(result, emptyRadius, layerMask);
             
             if(colls.Length==0)
                 break;
@@ -677,11 +677,10 @@ public class BoundUtils
 
         }
        
-        // Colliders come in through getLocalBoundFromCollider(Transform,...), which also collects
-        // children and returns world-space bounds.
+        // The object's own collider adds its box in t's local space.
         if(t.collider!=null && !t.collider.isTrigger)
         {
-            BoundUtils.getLocalBoundFromCollider(t,false,out b);
+            b = BoundUtils.getLocalBoundFromCollider(t.collider);
             
             if(first)
             {

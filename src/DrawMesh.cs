@@ -124,11 +124,14 @@ public class DrawMesh {
 		Vector3 startPoint = v1;
 		Vector3 endPoint = v1;
 		
-		// A nearly flat edge in z writes its start point straight into row zs without comparing
-		// against what is already there, and returns 0.
+		// A nearly flat edge in z only widens row zs with its start point, and returns 0.
 		if (zd.z <= 0.01f) {
-			minBorder [zs] = startPoint;
-			maxBorder [zs] = endPoint;
+			if (minBorder [zs].x > startPoint.x) {
+				minBorder [zs] = startPoint;
+			}
+			if (maxBorder [zs].x < endPoint.x) {
+				maxBorder [zs] = endPoint;
+			}
 			return 0;
 		}
 		// Scales the edge so one step advances z by exactly 1; for v1=(0,0,2), v2=(4,0,6) the step

@@ -182,12 +182,12 @@ public class ExtruderRect : EditorOperator {
 				Vector3 p=v[index+1];
 				if (j==numberOfXLines) {p=v[index-1];}
 				Vector3 f;
-				// Neighbour offset is numberOfZLines, not the ring size; normals are flipped to
-				// point up.
-				if (index+numberOfZLines<normals.Length) {
-					f=v[index+numberOfZLines];
+				// The neighbour is the same vertex of the next ring (the last ring uses the previous
+				// one); normals are flipped to point up.
+				if (index+2+numberOfXLines<normals.Length) {
+					f=v[index+2+numberOfXLines];
 				} else {
-					f=v[index-numberOfZLines];
+					f=v[index-2-numberOfXLines];
 				}
 				Vector3 normal = Vector3.Cross(p-c,f-c);
 				normal.Normalize();

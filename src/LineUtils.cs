@@ -132,8 +132,7 @@ public class LineUtils
 		RaycastHit[] rs = Physics.RaycastAll (ray, 1000, flag);
 		int a;
 		int minDistance = -1;
-		// Keeps the last qualifying hit in array order, not the nearest one, since RaycastAll does
-		// not sort its results.
+		// Keeps the nearest qualifying hit, since RaycastAll does not sort its results.
 		for(a = 0; a<rs.Length; a++) {
 			if (rs[a].transform == except1) 
 				continue;
@@ -141,6 +140,9 @@ public class LineUtils
 				continue;
 			
 			if(rs[a].distance > maxDistance)
+				continue;
+			
+			if(minDistance != -1 && rs[a].distance >= rs[minDistance].distance)
 				continue;
 			
 			minDistance = a;

@@ -34,10 +34,9 @@ public class MeshOnTerrain : EditorOperator
 		Vector3[] borderMax = borderData.borderMax;
 
 		int startOfZLine;
-		// Row offset starts at minZ times dimX but then steps by dimZ each row, so rows only line
-		// up when dimX equals dimZ.
+		// Rows are dimX cells long, so the row offset starts at minZ times dimX and steps by dimX.
 		int ntmp = th.dimX*borderData.minZ;
-		for(startOfZLine =borderData.minZ; startOfZLine <=borderData.maxZ; startOfZLine++,ntmp+= th.dimZ)
+		for(startOfZLine =borderData.minZ; startOfZLine <=borderData.maxZ; startOfZLine++,ntmp+= th.dimX)
 		{
 			int startOfLine = (int)borderMin[startOfZLine].x;
 			int endOfLine =(int) borderMax[startOfZLine].x;

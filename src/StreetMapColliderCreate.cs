@@ -61,7 +61,7 @@ public class StreetMapColliderCreate : EditorOperator
 
 		int startOfZLine;
 		int ntmp = dimX*borderData.minZ;
-		for(startOfZLine =borderData.minZ; startOfZLine <=borderData.maxZ; startOfZLine++,ntmp+= dimZ)
+		for(startOfZLine =borderData.minZ; startOfZLine <=borderData.maxZ; startOfZLine++,ntmp+= dimX)
 		{
 			int startOfLine = (int)borderMin[startOfZLine].x;
 			int endOfLine =(int) borderMax[startOfZLine].x;
