@@ -110,6 +110,7 @@ public static class Program
                 }
                 players.Remove(rest);
                 Engine.LeavePlayer(q);
+                Console.WriteLine("  player " + rest + " left");
                 Frames(1);
                 break;
             default:

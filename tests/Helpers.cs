@@ -109,12 +109,14 @@ public abstract class World
         return null;
     }
 
-    /// <summary>A scene with the standalone NetworkBase (and so its NetworkController) plus what build adds, one frame run.</summary>
-    public static void Standalone(System.Action build)
+    /// <summary>A scene with a NetworkBase (and so its NetworkController) plus what build adds, one frame run.</summary>
+    public static void Standalone(System.Action build) { Scene(NetworkBase.ConnectionType.StandAlone, build); }
+
+    public static void Scene(NetworkBase.ConnectionType mode, System.Action build)
     {
         Engine.AddScene("test", () =>
         {
-            Scenes.Network(NetworkBase.ConnectionType.StandAlone);
+            Scenes.Network(mode);
             Scenes.Sk();
             build();
         });

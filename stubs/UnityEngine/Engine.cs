@@ -346,10 +346,17 @@ namespace UnityEngine
 
         static bool Alive(MonoBehaviour b) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
 
-        /// <summary>Sends a message to every live script of the scene that has the method.</summary>
+        /// <summary>Sends a frame message to every live script of the scene that has the method.</summary>
         internal static void Broadcast(string name, params object[] args)
         {
             foreach (MonoBehaviour b in Live(true))
+                if (Alive(b)) Invoke(b, name, args);
+        }
+
+        /// <summary>Sends a network message to every awake script, started or not.</summary>
+        internal static void SendToAll(string name, params object[] args)
+        {
+            foreach (MonoBehaviour b in Live(false))
                 if (Alive(b)) Invoke(b, name, args);
         }
 

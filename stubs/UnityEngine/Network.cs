@@ -85,7 +85,7 @@ namespace UnityEngine
         {
             peer = Peer.Server;
             Debug.Log("Server listening on port " + listenPort + " for " + connections + " players");
-            Engine.Broadcast("OnServerInitialized");
+            Engine.SendToAll("OnServerInitialized");
         }
 
         /// <summary>There is no other peer here: no server answers.</summary>
@@ -97,7 +97,7 @@ namespace UnityEngine
         public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
         {
             Object o = Object.Instantiate(prefab, position, rotation);
-            if (peer == Peer.Server) Keep(new SentCall { function = "Instantiate " + prefab.name, mode = RPCMode.OthersBuffered, args = new object[0], group = group });
+            if (peer == Peer.Server) Keep(new SentCall { function = "Network.Instantiate", mode = RPCMode.OthersBuffered, args = new object[] { prefab.name }, group = group });
             return o;
         }
 
@@ -108,7 +108,7 @@ namespace UnityEngine
         {
             if (!connections.Remove(target)) return;
             Debug.Log("Connection to player " + target + " closed");
-            Engine.Broadcast("OnPlayerDisconnected", target);
+            Engine.SendToAll("OnPlayerDisconnected", target);
         }
 
         /// <summary>Destroys the objects whose network views that player owns.</summary>
@@ -126,21 +126,22 @@ namespace UnityEngine
         {
             NetworkPlayer p = new NetworkPlayer { index = nextPlayer++ };
             connections.Add(p);
-            Engine.Broadcast("OnPlayerConnected", p);
+            Engine.SendToAll("OnPlayerConnected", p);
             return p;
         }
 
         internal static void Leave(NetworkPlayer p)
         {
             if (!connections.Remove(p)) return;
-            Engine.Broadcast("OnPlayerDisconnected", p);
+            Engine.SendToAll("OnPlayerDisconnected", p);
         }
 
+        /// <summary>Keeps a call for the other peers; logs it unless it repeats the one before.</summary>
         internal static void Keep(SentCall call)
         {
+            if (sent.Count == 0 || sent[sent.Count - 1].ToString() != call.ToString()) Debug.Log("[network] to the other peers: " + call);
             sent.Add(call);
             if (call.mode == RPCMode.AllBuffered || call.mode == RPCMode.OthersBuffered) buffered.Add(call);
-            Debug.Log("[network] to the other peers: " + call);
         }
     }
 
