@@ -137,14 +137,13 @@ public static class Program
 
     static void PrintScreen()
     {
-        string last = null;
+        HashSet<string> shown = new HashSet<string>();
         foreach (DrawnItem d in Engine.Screen)
         {
             string text = d.kind == "image" ? d.text : "\"" + (d.text ?? string.Empty).Replace("\n", " | ") + "\"";
             string dim = d.kind == "button" && Math.Max(d.color.r, Math.Max(d.color.g, d.color.b)) < 0.3f ? " (dimmed)" : string.Empty;
             string s = "  " + d.kind.PadRight(6) + " " + text + dim + "  at " + d.rect;
-            if (s != last) Console.WriteLine(s);
-            last = s;
+            if (shown.Add(s)) Console.WriteLine(s);
         }
     }
 

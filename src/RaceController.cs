@@ -196,6 +196,7 @@ public class RaceController : MonoBehaviour {
 			won=true;
 		} else {
 			MsgBox.showStatic("Sorry you lose",true,10,false);
+			won=false;
 		}
 		//mi metto in modalità termination per bloccare lo spegnimento del cartello
 		BaseController.c.status=GameStatusEnum.gameShowingEnd;
