@@ -166,18 +166,13 @@ public static class Scenes
         title.width = 200;
         title.height = 30;
 
-        Label("levelsTitle", "Race", 40, 60);
         Options("levelsOption", 40, 90, "0", string.Empty,
             "0", "Level 1 by day", "1", "Level 1 by night", "2", "Level 2 by day",
             "3", "Level 2 by night", "4", "Level 3 by day", "5", "Level 3 by night");
-        Label("timingTitle", "Timing", 240, 60);
         Options("timingOptions", 240, 90, "1", string.Empty, "0", "Slow", "1", "Normal", "2", "Real time");
-        Label("difficultyTitle", "Difficulty", 400, 60);
         Options("difficultyOptions", 400, 90, "0", string.Empty, "0", "Easy", "1", "Medium", "2", "Hard");
-        Label("lapsTitle", "Laps", 560, 60);
         Options("numOfLapsOption", 560, 90, "3", "numOfLaps", "1", "1 lap", "2", "2 laps", "3", "3 laps");
 
-        Label("nameTitle", "Name", 40, 300);
         GUIAElementInput field = Make("playerName").AddComponent<GUIAElementInput>();
         field.skin = Skin;
         field.position = new Vector3(100, 300, 0);
@@ -405,7 +400,7 @@ public static class Scenes
         Make("LightCarLight", car.transform, new Vector3(0, 1, 2)).AddComponent<Light>();
         Make("BlobShadow", car.transform).AddComponent<BlobShadowController>();
         GameObject cam = Make("Main Camera", car.transform, new Vector3(0, 5, -12));
-        cam.transform.localRotation = Quaternion.Euler(15, 0, 0);
+        cam.transform.localRotation = Quaternion.Euler(new Vector3(15, 0, 0));
         cam.AddComponent<Camera>();
     }
 
@@ -421,7 +416,6 @@ public static class Scenes
     public static void Pause()
     {
         GameObject menu = Make("OptionMenu");
-        Label("soundsTitle", "Sounds", 300, 200, menu.transform);
         GUIAElement sounds = Button("SOUNDS", "On", 400, 200, menu.transform);
         sounds.gameObject.AddComponent<GUIAStandardButton>().behaviour = GUIAStandardButton.GUIAStandardButton_behaviour.boolOption;
         Button("back", "Back", 370, 260, menu.transform).gameObject.AddComponent<GUIAStandardButton>();
@@ -429,7 +423,6 @@ public static class Scenes
 
         GameObject esc = Make("EscScreen");
         esc.AddComponent<EscScreen>().optionMenu = menu.transform;
-        Label("pauseTitle", "Pause", 370, 140, esc.transform);
         Button("ContinueButton", "Continue", 360, 180, esc.transform);
         Button("OptionButton", "Options", 365, 220, esc.transform);
         Button("SoundOffButton", "Sound Off", 355, 260, esc.transform);
@@ -455,7 +448,6 @@ public static class Scenes
         Make("MoreGamesController").AddComponent<MoreGamesController>();
         GameObject cam = Make("Main Camera");
         cam.AddComponent<Camera>();
-        Label("moreTitle", "More games", 340, 20);
         Button("g_airF", "Air Fight", 100, 80);
         Button("g_bc", "Big City", 100, 120);
         string[] names = { "g_rl", "g_traf3", "g_sl" };

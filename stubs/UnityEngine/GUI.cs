@@ -50,7 +50,7 @@ namespace UnityEngine
             return text;
         }
 
-        public static void DrawTexture(Rect position, Texture image) { Engine.Record("image", image.name, position, Color.white); }
+        public static void DrawTexture(Rect position, Texture2D image) { Engine.Record("image", image.name, position, Color.white); }
     }
 
     public enum TextAnchor
@@ -95,19 +95,13 @@ namespace UnityEngine
     {
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get { return 0; } }
-        public virtual int height { get { return 0; } }
-    }
-
     public enum TextureFormat
     {
         RGBA32 = 4,
     }
 
     /// <summary>Keeps its pixels, row by row from the bottom.</summary>
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
         readonly int w;
         readonly int h;
@@ -120,8 +114,8 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
 
-        public override int width { get { return w; } }
-        public override int height { get { return h; } }
+        public int width { get { return w; } }
+        public int height { get { return h; } }
 
         public Color[] GetPixels(int miplevel) { return (Color[])pixels.Clone(); }
 

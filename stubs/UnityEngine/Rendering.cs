@@ -76,7 +76,7 @@ namespace UnityEngine
     public class Material : Object
     {
         public Color color = Color.white;
-        public Texture mainTexture;
+        public Texture2D mainTexture;
 
         internal Material Copy() { return new Material { name = name + " (Instance)", color = color, mainTexture = mainTexture }; }
     }
@@ -150,7 +150,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
-        public float fieldOfView = 60;
+        internal float fieldOfView = 60;
         public float far = 1000;
 
         /// <summary>The first enabled camera of the scene.</summary>
@@ -184,7 +184,7 @@ namespace UnityEngine
             return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
-        public Ray ScreenPointToRay(Vector3 screen)
+        internal Ray ScreenPointToRay(Vector3 screen)
         {
             float x = screen.x / Screen.width * 2 - 1, y = screen.y / Screen.height * 2 - 1;
             return new Ray(transform.position, transform.rotation * new Vector3(x * Tan * Aspect, y * Tan, 1));

@@ -158,14 +158,14 @@ namespace UnityEngine
 
         public EventType type;
         public KeyCode keyCode;
-        public char character;
-        public Vector2 mousePosition;
+        internal char character;
+        internal Vector2 mousePosition;
 
         internal Event(EventType type) { this.type = type; }
 
         public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
 
-        public void Use() { type = EventType.Used; }
+        internal void Use() { type = EventType.Used; }
     }
 
     public static class Input
