@@ -43,7 +43,7 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         Mesh shared;
-        bool own;
+        [NonSerialized] bool own;
 
         /// <summary>Reading gives this filter its own copy of the mesh (a new empty one when none is set).</summary>
         public Mesh mesh
@@ -85,7 +85,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         Material shared;
-        bool own;
+        [NonSerialized] bool own;
 
         /// <summary>Reading gives this renderer its own copy of the material.</summary>
         public Material material
