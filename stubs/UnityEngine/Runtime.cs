@@ -201,7 +201,7 @@ namespace UnityEngine
         internal static void QueueChar(char c)
         {
             KeyCode k = c == '\b' ? KeyCode.Backspace : c == '\n' ? KeyCode.Return : KeyCode.None;
-            queued.Add(new Event(EventType.KeyDown) { character = c == '\b' ? '\0' : c, keyCode = k, mousePosition = guiMouse });
+            queued.Add(new Event(EventType.KeyDown) { character = c, keyCode = k, mousePosition = guiMouse });
         }
 
         internal static void QueueClick()
