@@ -218,8 +218,6 @@ public static class Scenes
         return l;
     }
 
-    static Spline Copy(Spline s) { return s.clone(); }
-
     static void Race(int level)
     {
         GameObject all = Make("StreetCreationAll");
@@ -238,7 +236,7 @@ public static class Scenes
             se.s = comp.s = splines[i];
             se.sLeft = (Spline)ScriptableObject.CreateInstance(typeof(Spline));
             se.sRight = (Spline)ScriptableObject.CreateInstance(typeof(Spline));
-            se.sPre = splines[i].isLinear ? null : Copy(splines[i]);
+            se.sPre = splines[i].isLinear ? null : splines[i].clone();
             se.streetWidth = RoadWidth;
             comp.se = se;
             for (int k = 0; k <= 10; k++) area.Encapsulate(splines[i].f(k / 10f));
