@@ -576,10 +576,11 @@ namespace UnityEngine
             if (Input.clicked && hovered != null) SendMessageQuiet(hovered, "OnMouseDown");
         }
 
-        static void SendMessageQuiet(GameObject g, string name)
+        /// <summary>Calls the message on every live script of the object; none need have it.</summary>
+        internal static void SendMessageQuiet(GameObject g, string name, params object[] args)
         {
             foreach (Component c in g.components.ToArray())
-                if (c is MonoBehaviour b && Alive(b)) Invoke(b, name, new object[0]);
+                if (c is MonoBehaviour b && Alive(b)) Invoke(b, name, args);
         }
 
         static void EndOfFrame()

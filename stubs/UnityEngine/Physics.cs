@@ -67,10 +67,7 @@ namespace UnityEngine
             get
             {
                 Box(out Vector3 c, out Quaternion q, out Vector3 h);
-                Bounds b = new Bounds(c, Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(c + q * new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z));
-                return b;
+                return Mesh.BoundsOfCorners(new Bounds(Vector3.zero, h * 2), p => c + q * p);
             }
         }
 
@@ -104,9 +101,7 @@ namespace UnityEngine
             get
             {
                 if (sharedMesh == null || sharedMesh.vertexList.Length == 0) return new Bounds(transform.position, Vector3.zero);
-                Bounds b = new Bounds(transform.TransformPoint(sharedMesh.vertexList[0]), Vector3.zero);
-                foreach (Vector3 v in sharedMesh.vertexList) b.Encapsulate(transform.TransformPoint(v));
-                return b;
+                return Mesh.BoundsOf(Array.ConvertAll(sharedMesh.vertexList, transform.TransformPoint));
             }
         }
 
@@ -329,8 +324,7 @@ namespace UnityEngine
         static void Send(GameObject g, Vector3 point, Vector3 normal, Collider other)
         {
             Collision c = new Collision { contactPoints = new[] { new ContactPoint { contactPoint = point, contactNormal = normal, other = other } } };
-            foreach (Component comp in g.components.ToArray())
-                if (comp is MonoBehaviour b && b.enabled && !b.destroyed) Engine.Invoke(b, "OnCollisionEnter", new object[] { c });
+            Engine.SendMessageQuiet(g, "OnCollisionEnter", c);
         }
 
         /// <summary>Separating axes of two oriented boxes; the normal is the axis of least overlap, towards a.</summary>

@@ -31,6 +31,16 @@ namespace UnityEngine
             return b;
         }
 
+        /// <summary>The box around the eight corners of a box, each carried by toWorld.</summary>
+        internal static Bounds BoundsOfCorners(Bounds local, Func<Vector3, Vector3> toWorld)
+        {
+            Vector3 e = local.extents;
+            Vector3[] c = new Vector3[8];
+            for (int i = 0; i < 8; i++)
+                c[i] = toWorld(local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z));
+            return BoundsOf(c);
+        }
+
         /// <summary>Reorders the data for the graphics card: nothing to do without one.</summary>
         public void Optimize() { }
 
@@ -112,11 +122,7 @@ namespace UnityEngine
                 MeshFilter f = GetComponent<MeshFilter>();
                 Mesh m = f == null ? null : f.sharedMesh;
                 if (m == null) return new Bounds(transform.position, Vector3.zero);
-                Vector3[] c = new Vector3[8];
-                Bounds l = Mesh.BoundsOf(m.vertexList);
-                for (int i = 0; i < 8; i++)
-                    c[i] = transform.TransformPoint(l.center + new Vector3((i & 1) == 0 ? -l.extents.x : l.extents.x, (i & 2) == 0 ? -l.extents.y : l.extents.y, (i & 4) == 0 ? -l.extents.z : l.extents.z));
-                return Mesh.BoundsOf(c);
+                return Mesh.BoundsOfCorners(Mesh.BoundsOf(m.vertexList), transform.TransformPoint);
             }
         }
     }
