@@ -203,11 +203,14 @@ public class BoundUtils
      
         indexCoord=0;
         direction=0;
+        // Boxes apart on any axis touch no face.
+        if(!intersectWithTollerance(main,toCheck,tollerance))
+            return false;
        
         for(int i=0; i<3; i++)
         {
-            // Negative when the boxes overlap on this axis, so overlap also counts as touching.
-            if(absDist[i]-bump[i] < tollerance)
+            // Near zero only when the boxes touch from outside on this axis; overlap does not count.
+            if(Mathf.Abs(absDist[i]-bump[i]) < tollerance)
             {
 
                 indexCoord=i;
@@ -218,9 +221,9 @@ public class BoundUtils
                 return true;
             } 
 
-            // bumpInt is the gap between the half-sizes, so this fires when toCheck reaches main's
-            // inner face or sticks out of it.
-            if(absDist[i]-bumpInt[i] < tollerance)
+            // bumpInt is the gap between the half-sizes, so this fires when toCheck lies on main's
+            // inner face.
+            if(Mathf.Abs(absDist[i]-bumpInt[i]) < tollerance)
             {
 
                 indexCoord=i;

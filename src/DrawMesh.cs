@@ -124,8 +124,9 @@ public class DrawMesh {
 		Vector3 startPoint = v1;
 		Vector3 endPoint = v1;
 		
-		// A nearly flat edge in z only widens row zs with its start point, and returns 0.
+		// A nearly flat edge in z only widens row zs with its two ends, and returns 0.
 		if (zd.z <= 0.01f) {
+			if (v2.x < v1.x) {startPoint = v2;} else {endPoint = v2;}
 			if (minBorder [zs].x > startPoint.x) {
 				minBorder [zs] = startPoint;
 			}

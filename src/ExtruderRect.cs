@@ -27,6 +27,8 @@ public class ExtruderRect : EditorOperator {
 		SplineComponent [] sc;
 		SelectTargetForEditorOperation<SplineComponent> s= GetComponent<SelectTargetForEditorOperation<SplineComponent>>();
 		if (s==null) {
+			// Ticked on its own there is no argument, so the splines under this object are used.
+			if (argument==null) {argument=transform;}
 			sc=argument.GetComponentsInChildren<SplineComponent> ();
 		} else {
 			sc=s.getElements ();
@@ -103,7 +105,8 @@ public class ExtruderRect : EditorOperator {
 		Vector3 prcP1=new Vector3();
 		
 		//campionamento per calcolo di spessore curva
-		float [] curveModula=new float [120];
+		// One value per ring, plus the one the last ring reads past its end.
+		float [] curveModula=new float [numberOfZLines+1];
 		
 		for (int n=0;n<numberOfZLines;n++) {
 			// Samples the spline from 0 to 1 inclusive; needs at least two rings.
@@ -176,11 +179,11 @@ public class ExtruderRect : EditorOperator {
 		//ricalcolo le normali
 		Vector3 [] normals=new Vector3 [m.vertices.Length];
 		for (int i=0;i<numberOfZLines;i++) {
-			for (int j=0;j<numberOfXLines;j++) {
+			for (int j=0;j<2+numberOfXLines;j++) {
 				int index=((2+numberOfXLines)*i)+j;
 				Vector3 c=v[index];
-				Vector3 p=v[index+1];
-				if (j==numberOfXLines) {p=v[index-1];}
+				Vector3 p;
+				if (j==1+numberOfXLines) {p=v[index-1];} else {p=v[index+1];}
 				Vector3 f;
 				// The neighbour is the same vertex of the next ring (the last ring uses the previous
 				// one); normals are flipped to point up.

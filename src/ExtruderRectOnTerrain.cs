@@ -22,7 +22,8 @@ public class ExtruderRectOnTerrain : ExtruderRect {
 		if (terrain!=null) {
 			if (centralPointOnly) {
 				// centralPointOnly lifts the whole ring by the terrain height at its bottom
-				// centre; otherwise each vertex is set to the terrain height under it.
+				// centre; otherwise each vertex is set to the terrain height under it, plus the
+				// terrain's y and incHeight.
 				sampleIncrement.y=terrain.SampleHeight(cp)+terrain.GetPosition().y+incHeight;
 			} else {
 				sampleIncrement.y=terrain.GetPosition().y+incHeight;
@@ -34,21 +35,21 @@ public class ExtruderRectOnTerrain : ExtruderRect {
 		//il bordo a 
 		v[iv]=pMinXminY+sampleIncrement;
 		if (!centralPointOnly && terrain!=null) {
-			v[iv].y=terrain.SampleHeight(v[iv]);
+			v[iv].y=terrain.SampleHeight(v[iv])+sampleIncrement.y;
 		}
 		iv++;
 		//il bordo normale
 		for (int i=0;i<numberOfLinesX;i++) {
 			v[iv]=pMinXMaxY+v1*i+sampleIncrement;
 			if (!centralPointOnly && terrain!=null) {
-				v[iv].y=terrain.SampleHeight(v[iv]);
+				v[iv].y=terrain.SampleHeight(v[iv])+sampleIncrement.y;
 			}
 			iv++;
 		}
 		//il bordo b
 		v[iv]=pMaxXMinY+sampleIncrement;
 		if (!centralPointOnly && terrain!=null) {
-			v[iv].y=terrain.SampleHeight(v[iv]);
+			v[iv].y=terrain.SampleHeight(v[iv])+sampleIncrement.y;
 		}
 		iv++;
 	}

@@ -55,10 +55,10 @@ public class MeshOnTerrain : EditorOperator
 			// one.
 			height = borderMax[startOfZLine].y -heightToRemove;
 			
-			if(n < 0 || mapLenght < n){
+			if(n < 0 || mapLenght <= n){
 				print("Bound problem with: " + borderMin[startOfZLine] +" "+ borderMax[startOfZLine]);
 			}
-			if(map[n] <height)
+			else if(map[n] <height)
 				map[n] = height;
 		}
 

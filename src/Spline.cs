@@ -310,13 +310,13 @@ public class Spline : ScriptableObject, SplineAbstract
 
             p = Quaternion.Inverse(q) * p;
 
-            p.z = lenOfLine * factor * p.z;
+            p.z = lenOfLine * factor * i;
 
             p = initialPoint + q * p;
 
             return p;
         }
-        float lenToPoint = (p - initialPoint).magnitude;
+        float lenToPoint = (p - center).magnitude;
         return fRotation(i, lenToPoint);
     }
 
@@ -465,7 +465,7 @@ public class Spline : ScriptableObject, SplineAbstract
 
         //if distance goes outside, it means a different pass.
         //consider it as 0
-        while (tLength < distance)
+        while (tLength > 0 && tLength < distance)
         {
             distance -= tLength;
             redoneFromStart = true;

@@ -28,13 +28,18 @@ public class Spline3 : ScriptableObject
             float x0t = x0;
             float x1t = x1;
             // Derived from x(s) = a s² + b s + c with x'(0) = dr0 and x(t2) = x1. Example: 0 to 10
-            // with slopes 2 and 3 gives t2 4 and a 0.125. Needs x1 != x0 and a nonzero scaled
-            // slope sum.
+            // with slopes 2 and 3 gives t2 4 and a 0.125. Needs a nonzero scaled slope sum; equal
+            // ends keep the axis at x0.
             float na = (0.25f * (dr1t * dr1t - dr0t * dr0t)) / (x1t - x0t);
             float nb = dr0t;
             float nc = x0t;
 
             float nt2 = (x1t - x0t) * 2 / (dr1t + dr0t);
+            if (x1t == x0t)
+            {
+                na = 0;
+                nt2 = 0;
+            }
 
             a = na;
             b = nb;

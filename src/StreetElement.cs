@@ -83,10 +83,6 @@ public class StreetElement : ScriptableObject
 
     public void calculateData()
     {
-        // Both angles read sLeft before the copy below overwrites it.
-        angleYStart = EulerUtils.getAngleForward(sLeft.f(0));
-        angleYEnd = EulerUtils.getAngleForward(sLeft.f(1));
-
         s.calculate();
         s.copyTo(sLeft);
         s.copyTo(sRight);
@@ -99,6 +95,10 @@ public class StreetElement : ScriptableObject
         sLeft.calculate();
         sRight.calculate();
 
+        // Both angles read the left edge just calculated from s.
+        angleYStart = EulerUtils.getAngleForward(sLeft.f(0));
+        angleYEnd = EulerUtils.getAngleForward(sLeft.f(1));
+
         if (s.isLinear)
         {
             // A straight segment has no inner side, so left is taken as internal.
@@ -107,7 +107,7 @@ public class StreetElement : ScriptableObject
         }
         else
         {
-            sPre.calculate();
+            if (sPre != null) sPre.calculate();
             //calcola il piu' interno
             setInternalAndExternal();
         }

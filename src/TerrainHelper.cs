@@ -174,7 +174,8 @@ public class TerrainHelper  {
 				
 				cPos += offsets[i];
 				
-				if(workingMap[cPos] != 0) {
+				// Cells past the map's ends are not smoothed.
+				if(cPos < 0 || cPos >= workingMap.Length || workingMap[cPos] != 0) {
 					continue;
 				}
 				
@@ -183,8 +184,9 @@ public class TerrainHelper  {
 				for(int j=0; j<al; j++) {
 					
 					int new_cPos = cPos + offsets[j];
-					if(new_cPos < 0 ||new_cPos > workingMap.Length) {
-						Debug.Log(new_cPos);
+					// Neighbours past the map's ends count as the cell itself.
+					if(new_cPos < 0 ||new_cPos >= workingMap.Length) {
+						new_cPos = cPos;
 					}
 					el += terrainMap[new_cPos]*smoothValues[j];
 				}

@@ -55,9 +55,13 @@ public class GeometryTests : World
         Assert.True(BoundUtils.isOnBoundTollerance(a, Box(1, 0, 0, 2, 1, 1), out int axis, out int direction));
         Assert.Equal(0, axis);
         Assert.Equal(1, direction);
-        // Overlap on an axis counts as touching; apart on all three does not.
-        Assert.True(BoundUtils.isOnBoundTollerance(Box(0, 0, 0, 10, 10, 10), Box(4, 4, 4, 6, 6, 6), out axis, out direction));
+        // A box on main's inner face touches it; one deep inside, apart, or beside it but apart in y does not.
+        Assert.True(BoundUtils.isOnBoundTollerance(Box(0, 0, 0, 10, 10, 10), Box(8, 4, 4, 10, 6, 6), out axis, out direction));
+        Assert.Equal(0, axis);
+        Assert.Equal(1, direction);
+        Assert.False(BoundUtils.isOnBoundTollerance(Box(0, 0, 0, 10, 10, 10), Box(4, 4, 4, 6, 6, 6), out axis, out direction));
         Assert.False(BoundUtils.isOnBoundTollerance(a, Box(3, 3, 3, 4, 4, 4), out axis, out direction));
+        Assert.False(BoundUtils.isOnBoundTollerance(a, Box(0.5f, 3, 0, 1.5f, 4, 1), out axis, out direction));
     }
 
     [Fact]

@@ -19,6 +19,8 @@ public class SplineTests : World
         Near(0.7f, t);
         Near(new Vector3(0, 0, 7), p, 0.02f);
         Assert.Equal(10, s.calculateLen());
+        // A point beside the line keeps its side and moves to the parameter's place.
+        Near(new Vector3(3, 0, 5), s.getPositionCorrespondingToPoint(new Vector3(3, 0, 7), 0.5f), 0.02f);
 
         s.resize(new Vector3(1, 0, 0));
         Near(new Vector3(1, 0, 0), s.f(0));
@@ -46,6 +48,7 @@ public class SplineTests : World
         Near(1 / 3f, s.getTFromPoint(outside));
         Near(s.center + new Vector3(8.66f, 0, 5), s.getSplinePositionCorrespondingToPosition(outside), 0.02f);
         Near(Quaternion.AngleAxis(-30, Vector3.up) * Vector3.forward, s.getSplineDirectionCorrespondingToPosition(outside));
+        Near(s.center + new Vector3(0, 0, 12), s.getPositionCorrespondingToPoint(outside, 1), 0.02f);
     }
 
     [Fact]
@@ -98,6 +101,10 @@ public class SplineTests : World
         Spline.getSplineAndCoeffFromLen(out s, out c, out again, 30, path);
         Assert.Same(path[1], s);
         Near(1, c);
+
+        // No length to wrap round: it gives up instead of looping for ever.
+        Assert.True(System.Threading.Tasks.Task.Run(() => Spline.getSplineAndCoeffFromLen(out Spline none, out float minus, out bool wrap, 5, new Spline[0])).Wait(2000));
+        Assert.Contains("Error: Should never happen: unable to find position in path", Log());
     }
 
     [Fact]
@@ -122,6 +129,11 @@ public class SplineTests : World
         Near(new Vector3(10, 20, -10), quadratic.f(1));
         Near(new Vector3(2, 2, -1), quadratic.f1(0));
         Near(new Vector3(3, 6, -3), quadratic.f1(1));
+        // Ends at one height keep that height.
+        quadratic.px1.y = 0;
+        quadratic.calculate();
+        Near(new Vector3(10, 0, -10), quadratic.f(1));
+        Near(0, quadratic.f(0.5f).y);
 
         // With zero end slopes the cubic is 3x^2 - 2x^3 on each axis.
         cubic.pdr0 = cubic.pdr1 = Vector3.zero;

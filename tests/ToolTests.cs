@@ -62,11 +62,20 @@ public class ToolTests : World
         Assert.Same(m, road.Find("@0").GetComponent<MeshCollider>().sharedMesh);
         Near(new Vector3(-2, 0, 0), m.vertices[0], 0.02f);
         Near(new Vector3(2, 1, 10), m.vertices[10], 0.02f);
-        // A side vertex faces sideways, a top vertex up.
+        // A side vertex faces sideways, on both sides of every ring, a top vertex up.
         Near(0, m.normals[0].z);
         Near(1, Mathf.Abs(m.normals[0].x));
+        Near(1, Mathf.Abs(m.normals[11].x));
         Near(Vector3.up, m.normals[2]);
         Assert.NotNull(road.Find("@1"));
+
+        // Ticked on its own, it extrudes the splines under itself; many rings fit.
+        src.parent = ex.transform;
+        ex.numberOfZLines = 130;
+        ex.suffix = "tick";
+        ex.operate = true;
+        Engine.EditModeUpdate();
+        Assert.Equal(130 * 6, GameObject.Find("tick0").GetComponent<MeshFilter>().sharedMesh.vertices.Length);
 
         Terrain land = Land(0.5f, 64);
         ExtruderRectOnTerrain onLand = new GameObject("kerb").AddComponent<ExtruderRectOnTerrain>();
@@ -76,10 +85,10 @@ public class ToolTests : World
         onLand.dimX = 1;
         onLand.dimY = 1;
         onLand.terrain = land;
-        onLand.doOperation(src, road);
-        Assert.All(road.Find("0").GetComponent<MeshFilter>().sharedMesh.vertices, v => Assert.Equal(5, v.y, 3));
-        onLand.centralPointOnly = true;
         onLand.incHeight = 1;
+        onLand.doOperation(src, road);
+        Assert.All(road.Find("0").GetComponent<MeshFilter>().sharedMesh.vertices, v => Assert.Equal(6, v.y, 3));
+        onLand.centralPointOnly = true;
         onLand.suffix = "c";
         onLand.doOperation(src, road);
         Assert.Equal(7, road.Find("c0").GetComponent<MeshFilter>().sharedMesh.vertices[1].y, 3);
@@ -120,6 +129,13 @@ public class ToolTests : World
         place.doOperation(src, target);
         Assert.Equal(3, target.Find("t0").position.y, 3);
         Near(Vector3.right, target.Find("t0").forward);
+
+        // Ticked on its own, it places along the splines under itself.
+        src.parent = place.transform;
+        place.prefix = "tick";
+        place.operate = true;
+        Engine.EditModeUpdate();
+        Assert.NotNull(GameObject.Find("tick0"));
     }
 
     [Fact]
@@ -143,11 +159,24 @@ public class ToolTests : World
         Assert.Equal(0, h[30, 50]);
         Assert.InRange(h[30, 18], 0.001f, top - 0.001f);
 
+        // A mesh in the terrain's corner is stamped and smoothed as well.
+        m.vertices = new[] { new Vector3(0, 2, 0), new Vector3(0, 2, 10), new Vector3(10, 2, 10), new Vector3(10, 2, 0) };
+        GameObject corner = new GameObject("corner");
+        corner.AddComponent<MeshFilter>().mesh = m;
+        stamp.doOperation(corner.transform, land.transform);
+        Assert.Equal(top, land.terrainData.GetHeights(0, 0, 65, 65)[5, 5], 4);
+
         DrawMesh.MeshBorderData b = new DrawMesh.MeshBorderData();
         Assert.Equal(2, DrawMesh.storeTriangleBorder(Vector3.zero, new Vector3(0, 0, 10), new Vector3(10, 0, 0), b));
         Assert.Equal(0, b.borderMin[0].x);
         Assert.Equal(10, b.borderMax[0].x);
         Assert.Equal(0, DrawMesh.storeTriangleBorder(Vector3.zero, new Vector3(0, 5, 0), new Vector3(0, 0, 10), b));
+        // A flat edge widens its row to both its ends, keeping what the row held.
+        b.clearBorder();
+        Assert.Equal(0, DrawMesh.storeBorder(new Vector3(8, 0, 3), new Vector3(2, 0, 3), b));
+        DrawMesh.storeBorder(new Vector3(5, 0, 3), new Vector3(6, 0, 3), b);
+        Assert.Equal(2, b.borderMin[3].x);
+        Assert.Equal(8, b.borderMax[3].x);
     }
 
     [Fact]

@@ -30,6 +30,8 @@ public class TrackTests : World
         Near(new Vector3(-25, 0, 25), left.prePointPrecalculatedEnd, 0.05f);
         Assert.Equal(25, left.maximumRadius, 3);
         Assert.Equal(12, left.streetWidth, 3);
+        // The angles come from the left edge just calculated.
+        Assert.Equal(-90, left.angleYStart, 2);
 
         StreetElement right = Element(Arc(Vector3.zero, Vector3.forward, 25, -90));
         right.calculateData();
@@ -40,6 +42,13 @@ public class TrackTests : World
         Assert.Same(straight.sLeft, straight.sInternal);
         Near(new Vector3(6, 0, 30), straight.sExternal.f(1), 0.05f);
         Assert.Empty(Log());
+
+        // A curve without its pre-spline says so and still gets its edges.
+        StreetElement bare = Element(Arc(Vector3.zero, Vector3.forward, 25, 90));
+        bare.sPre = null;
+        bare.calculateData();
+        Assert.Same(bare.sLeft, bare.sInternal);
+        Assert.Equal(new[] { "Error: sPre not calculated while it is not linear. ID:0" }, Log());
 
         right.sLeft.radiusC = right.sRight.radiusC;
         right.setInternalAndExternal();
