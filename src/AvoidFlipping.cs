@@ -13,8 +13,8 @@ public class AvoidFlipping : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // When ctransform is not set it falls back to the rigidbody's transform, so crigidbody
-        // must then be assigned.
+        // When ctransform is not set it falls back to the rigidbody's transform; crigidbody must
+        // be assigned, since its upward speed is checked too.
         if (ctransform == null)
         {
             ctransform = crigidbody.transform;
@@ -26,7 +26,7 @@ public class AvoidFlipping : MonoBehaviour
     {
         // if angle between our vertical axis and global vertical axis is more than maxAngle
         // rotate them on difference
-        float angle = Vector3.Angle(transform.up, Vector3.up);
+        float angle = Vector3.Angle(ctransform.up, Vector3.up);
         if (angle > maxAngle)
         {
             Quaternion rotDrivenUp = Quaternion.FromToRotation(ctransform.up, Vector3.up);
@@ -43,12 +43,12 @@ public class AvoidFlipping : MonoBehaviour
 
         }
         // Upward speed over 3 is zeroed outright, not capped at 3. Downward speed is left alone.
-        if (rigidbody.velocity.y > 3f)
+        if (crigidbody.velocity.y > 3f)
         {
-            Vector3 v3 = rigidbody.velocity;
+            Vector3 v3 = crigidbody.velocity;
             v3.y = 0;
 
-            rigidbody.velocity = v3;
+            crigidbody.velocity = v3;
         }
 
 

@@ -176,9 +176,9 @@ public class EulerUtils : MonoBehaviour {
 		
 		float t = Quaternion.Angle (obj.localRotation, q);
 		
-		// Dividing deltaTime by this gives angularVelocity/t, so each frame turns by a fixed
-		// fraction independent of deltaTime; angularVelocity 0 makes rotationTime infinite.
-		float rotationTime = Time.deltaTime * t / angularVelocity;
+		// Seconds the turn of t degrees takes at angularVelocity degrees a second, so each frame
+		// turns angularVelocity*deltaTime degrees; angularVelocity 0 makes rotationTime infinite.
+		float rotationTime = t / angularVelocity;
 		
 		obj.localRotation = Quaternion.Slerp (obj.localRotation, q, (Time.deltaTime / rotationTime));
 		

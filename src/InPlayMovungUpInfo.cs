@@ -24,6 +24,8 @@ public class InPlayMovungUpInfo : MonoBehaviour
 		else
 		{
 			origPosition = Camera.main.WorldToScreenPoint(transform.position);
+			// Screen y counts from the bottom, GUI y from the top.
+			origPosition.y = Screen.height - origPosition.y;
 		}
 		
 		c = new GUIContent();
@@ -48,7 +50,7 @@ public class InPlayMovungUpInfo : MonoBehaviour
 
 		p.y-=upSpeed*(Time.time - starTime);
 
-		GUI.Label(new Rect(){x=p.x,y=p.y,width=sz.x,height=sz.y},text,s.label);
+		GUI.Label(new Rect(){x=p.x,y=p.y,width=sz.x,height=sz.y},c,s.label);
 		
 		if(p.y<-sz.y)
 		{

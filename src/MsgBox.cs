@@ -84,6 +84,11 @@ public class MsgBox : MonoBehaviour
 			StartCoroutine(writingEffect(t, timeToWait));
 			txt.text = string.Empty;
 		}
+		else
+		{
+			showing = true;
+			gameObject.SetActiveRecursively(true);
+		}
 		
 		StartStopTime.startTime(false,this);
 

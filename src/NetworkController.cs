@@ -163,6 +163,8 @@ public class NetworkController : MonoBehaviour
 			print("Player not found");
 		}
 		
+		// The gone player's buffered calls would reach the players who join later.
+		Network.RemoveRPCs(player);
 		Network.DestroyPlayerObjects(player);
 		if(i != -1)
 		{

@@ -13,7 +13,7 @@ using System;
     public class StartStopTime : YieldInstruction
     {
         /// <summary>
-        /// -1 means not yet captured. It is taken on the first slow-down only and never reset, so
+        /// -1 means not yet captured. It is taken on the first ramp only and never reset, so
         /// later pauses keep that first value.
         /// </summary>
         public static float originalTimeScale = -1;
@@ -67,6 +67,11 @@ using System;
             if (toStart)
             {
                 timeCrease = 0.05f;
+                // With no slow-down captured yet, time comes back to the scale it has now, or to 1.
+                if (originalTimeScale < 0)
+                {
+                    originalTimeScale = Time.timeScale == 0 ? 1 : Time.timeScale;
+                }
                 if (Time.timeScale == 0)
                 {
                     Time.timeScale = 0.01f;

@@ -202,7 +202,7 @@ public class Utils
 			//r is ok
 		} 
 		else {
-			r=3.14f-r;
+			r=Mathf.PI-r;
 		}
 		return r;
 
@@ -463,7 +463,7 @@ public class Utils
 	public static void lineDirection (Transform t, Vector3 from, Vector3 dir, Color c)
 	{
 		Vector3 from2 = t.TransformPoint (from);
-		Debug.DrawLine (from2, from2 + t.TransformPoint (dir), c);
+		Debug.DrawLine (from2, from2 + t.TransformDirection (dir), c);
 	}
 	public static void drawCross (Vector3 v, float l, Color c)
 	{
@@ -906,7 +906,7 @@ public class Utils
         viewframe.x += positionRespectCameraView.x;
         viewframe.y += positionRespectCameraView.y;
 
-        Vector3 position = c.cameraToWorldMatrix.MultiplyPoint(new Vector3(0, 0, viewframe.z));
+        Vector3 position = c.cameraToWorldMatrix.MultiplyPoint(viewframe);
 
         target.position = position;
         target.rotation = Quaternion.LookRotation(position - c.transform.position, c.transform.up);
@@ -1071,7 +1071,7 @@ public class Utils
 	{
 		int i=0;
 		for (i=0; i<v.Length - 1; i++) {
-			Debug.DrawLine (v [i], v [i + 1], Utils.randomColor ());
+			Debug.DrawLine (v [i], v [i + 1], c);
 		}
 	}
 

@@ -25,15 +25,18 @@ public class Utils2<T> where T : Component
         {
             //prende il primo che si incontra
             objs2 = parent.GetComponentsInChildren(typeof(T), includeInactive);
+            // The parent's own component, when it has one, comes first and is left out.
+            int first = 0;
+            if (objs2.Length > 0 && objs2[0].transform == parent)
+                first = 1;
 
             //se c'è un nome preciso
             if (name != null)
             {
 
-                // Both passes start at index 1, so the first component GetComponentsInChildren
-                // returns is never included. The counting pass and the filling pass must keep the
-                // same start and filter, or the array size and the writes fall out of step.
-                for (k = 1; k < objs2.Length; k++)
+                // The counting pass and the filling pass must keep the same start and filter, or
+                // the array size and the writes fall out of step.
+                for (k = first; k < objs2.Length; k++)
                 {
                     if (stratsWith == false)
                     {
@@ -48,9 +51,9 @@ public class Utils2<T> where T : Component
                     }
                 }
 
-                tsRet = new T[cont]; //parte da 1, perchè??? non lo so, credo perchè il primo è il parent
+                tsRet = new T[cont]; //salta il primo solo se è del parent
                 cont = 0;
-                for (k = 1; k < objs2.Length; k++)
+                for (k = first; k < objs2.Length; k++)
                 {
                     if (stratsWith == false)
                     {
@@ -70,10 +73,10 @@ public class Utils2<T> where T : Component
             }
             else
             {
-                tsRet = new T[objs2.Length - 1]; //parte da 1, perchè??? non lo so, credo perchè il primo è il parent
-                for (k = 1; k < objs2.Length; k++)
+                tsRet = new T[objs2.Length - first]; //salta il primo solo se è del parent
+                for (k = first; k < objs2.Length; k++)
                 {
-                    tsRet[k - 1] = (T)objs2[k];
+                    tsRet[k - first] = (T)objs2[k];
                 }
             }
             return tsRet;

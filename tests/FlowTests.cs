@@ -150,6 +150,15 @@ public class FlowTests : World
         Assert.Equal(1, Time.timeScale);
         Assert.Null(Drawn("HELLO THERE"));
         Assert.True(MsgBox.instance.gameObject.active);
+
+        // Without the writing effect the text shows at once, and OK closes it.
+        MsgBox.showStatic("BYE", false, 0, false);
+        Frames(25);
+        Assert.NotNull(Drawn("BYE"));
+        Click("OK");
+        Frames(25);
+        Assert.False(MsgBox.instance.showing);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
@@ -168,6 +177,13 @@ public class FlowTests : World
         Engine.Run(3);
         Assert.Null(Drawn("Hi"));
         Assert.Empty(Object.FindObjectsOfType(typeof(InPlayMovungUpInfo)));
+
+        // Spawned above the middle of the view, it shows in the upper half of the screen.
+        new GameObject("camera").AddComponent<Camera>();
+        Transform above = (Transform)Object.Instantiate(NetworkBase.instance.movingUpInfoPrefabr, new Vector3(0, 3, 10), Quaternion.identity);
+        above.GetComponent<InPlayMovungUpInfo>().text = "Up";
+        Frames(1);
+        Assert.InRange(Drawn("Up").Value.rect.y, 0, Screen.height / 2);
     }
 
     [Fact]
@@ -219,6 +235,10 @@ public class FlowTests : World
     {
         Host h = new GameObject("host").AddComponent<Host>();
         Frames(1);
+        // Starting time that was never slowed leaves it as it is.
+        StartStopTime.startTime(true, h);
+        Frames(2);
+        Assert.Equal(1, Time.timeScale);
         StartStopTime.startTime(false, h);
         Frames(1);
         Assert.Equal(0.95f, Time.timeScale, 3);

@@ -32,9 +32,11 @@ public class ObjectTests : World
         Assert.Equal(a, Utils.findSingleObject("item1", typeof(Transform), null, false));
         Assert.Null(Utils.findSingleObject("none", typeof(Transform), root, false));
 
-        // Utils2 skips the first component found under a parent, taken to be the parent's own.
+        // Utils2 leaves out the parent's own component, and only that.
         Assert.Equal(new[] { b.GetComponent<BoxCollider>() }, Utils2<BoxCollider>.findObject("item", a, false, true));
-        Assert.Equal(new[] { b.GetComponent<BoxCollider>(), c.GetComponent<BoxCollider>() }, Utils2<BoxCollider>.findObject(null, root, false, false));
+        Assert.Equal(new[] { a.GetComponent<BoxCollider>(), b.GetComponent<BoxCollider>(), c.GetComponent<BoxCollider>() }, Utils2<BoxCollider>.findObject(null, root, false, false));
+        Assert.Equal(new[] { a.GetComponent<BoxCollider>() }, Utils2<BoxCollider>.findObject("item1", root, false, false));
+        Assert.Empty(Utils2<Rigidbody>.findObject(null, root, false, false));
         Assert.Equal(new[] { c.GetComponent<BoxCollider>() }, Utils2<BoxCollider>.findObject("other", null, false, false));
         Assert.Equal(3, Utils2<BoxCollider>.findObject(null, null, false, false).Length);
 
@@ -117,7 +119,9 @@ public class ObjectTests : World
         t.position = new Vector3(10, 0, 0);
         Utils.drawLine(t, 90, 2, Color.red);
         Utils.lineDirection(t, Vector3.up, Color.red);
+        Utils.lineDirection(t, Vector3.forward, Vector3.up, Color.red);
         Near(new Vector3(12, 0, 0), Engine.Lines[0].Value);
         Near(new Vector3(10, 1, 0), Engine.Lines[1].Value);
+        Near(new Vector3(10, 1, 1), Engine.Lines[2].Value);
     }
 }

@@ -53,6 +53,21 @@ public class PhysicsTests : World
         body.velocity = new Vector3(0, 0, -5);
         Frames(2);
         Assert.Equal(40, Vector3.Angle(body.transform.forward, Vector3.forward), 1);
+
+        // Put on another object, it keeps the body it is given upright.
+        Rigidbody other = null;
+        Engine.Build(() =>
+        {
+            other = Box("other", new Vector3(20, 0, 0), Vector3.one).gameObject.AddComponent<Rigidbody>();
+            AvoidFlipping guard = new GameObject("guard").AddComponent<AvoidFlipping>();
+            guard.crigidbody = other;
+            guard.maxAngle = 30;
+        });
+        other.transform.rotation = Quaternion.AngleAxis(50, Vector3.forward);
+        other.velocity = new Vector3(0, 5, 0);
+        Frames(1);
+        Assert.Equal(30, Vector3.Angle(other.transform.up, Vector3.up), 1);
+        Assert.Equal(0, other.velocity.y);
     }
 
     [Fact]
@@ -246,8 +261,8 @@ public class PhysicsTests : World
 
         obj.position = new Vector3(3, 0, 10);
         Utils.handleBilboard(target, obj, cam, new Vector2(1, 1));
-        Near(new Vector3(0, 0, 10), target.position);
-        Near(Vector3.forward, target.forward);
+        Near(new Vector3(4, 1, 10), target.position);
+        Near(new Vector3(4, 1, 10).normalized, target.forward);
 
         Light lamp = new GameObject("lamp").AddComponent<Light>();
         lamp.intensity = 2;

@@ -120,6 +120,9 @@ namespace UnityEngine
 
         public static void RemoveRPCsInGroup(int group) { buffered.RemoveAll(c => c.group == group); }
 
+        /// <summary>Drops the buffered calls that player sent; every call kept here was sent by this peer.</summary>
+        public static void RemoveRPCs(NetworkPlayer sender) { if (sender == player) buffered.Clear(); }
+
         public static NetworkViewID AllocateViewID() { return new NetworkViewID { id = nextView++ }; }
 
         internal static NetworkPlayer Join()
