@@ -31,7 +31,8 @@ public class EditorOperator : EditorOperation {
 			return;
 		}
 		operate=operate2=false;
-		doOperation (null,null);
+		// Ticked on its own, a step works on what lies under this object.
+		doOperation (transform,null);
 	}
 	
 	/// <summary>

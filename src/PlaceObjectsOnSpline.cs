@@ -24,8 +24,6 @@ public class PlaceObjectsOnSpline : EditorOperator {
 		SplineComponent [] sc;
 		SelectTargetForEditorOperation<SplineComponent> s= GetComponent<SelectTargetForEditorOperation<SplineComponent>>();
 		if (s==null) {
-			// Ticked on its own there is no argument, so the splines under this object are used.
-			if (argument==null) {argument=transform;}
 			sc=argument.GetComponentsInChildren<SplineComponent> ();
 		} else {
 			sc=s.getElements ();
