@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 8 to 13: countdown, pause menu, message box, rising info, sound switches and time ramps.</summary>
+/// <summary>Countdown, pause menu, message box, rising info, sound switches and time ramps.</summary>
 public class FlowTests : World
 {
     [Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 29, the pure helpers: boxes, lines, angles, vectors, sorting and characters.</summary>
+/// <summary>The pure helpers: boxes, lines, angles, vectors, sorting and characters.</summary>
 public class GeometryTests : World
 {
     static Bounds Box(float x0, float y0, float z0, float x1, float y1, float z1)

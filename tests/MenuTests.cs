@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 2 to 5: option groups, standard buttons, the text field and the drawing of GUI elements.</summary>
+/// <summary>Option groups, standard buttons, the text field and the drawing of GUI elements.</summary>
 public class MenuTests : World
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 25 to 28, and the message box on a network (job 10).</summary>
+/// <summary>Networked play, and the message box on a network.</summary>
 public class NetworkTests : World
 {
     static string[] Sent() { return Network.sent.Select(c => c.ToString()).ToArray(); }

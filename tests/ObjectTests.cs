@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 29, the helpers on objects: lookups, paths, cleaning, dictionaries, caches and the debug drawings.</summary>
+/// <summary>The helpers on objects: lookups, paths, cleaning, dictionaries, caches and the debug drawings.</summary>
 public class ObjectTests : World
 {
     Transform root, a, b, c, hidden;

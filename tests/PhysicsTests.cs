@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 16, 17 and 6, and the helpers of job 29 that rest on physics, meshes and cameras.</summary>
+/// <summary>Upright bodies, blob shadows, the minimap, 3D buttons, and the helpers that rest on physics, meshes and cameras.</summary>
 public class PhysicsTests : World
 {
     static BoxCollider Box(string name, Vector3 position, Vector3 size, int layer = 0)

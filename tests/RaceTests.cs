@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 7, 14 and 15 through the example's scenes, as the program joins them.</summary>
+/// <summary>Intro menu, race, More Games and the car, through the example's scenes, as the program joins them.</summary>
 public class RaceTests : World
 {
     static void Intro()

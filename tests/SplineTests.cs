@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 19: the splines. The lines and arcs carry a small vertical dip (calculate turns a zero
+/// <summary>The splines. The lines and arcs carry a small vertical dip (calculate turns a zero
 /// yAngleChage into 0.1 degrees), so heights are compared loosely.</summary>
 public class SplineTests : World
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 21 to 24: extrusion, objects along splines, meshes stamped into a terrain, the street map.</summary>
+/// <summary>Extrusion, objects along splines, meshes stamped into a terrain, the street map.</summary>
 public class ToolTests : World
 {
     static Transform Splines(params Spline[] splines)

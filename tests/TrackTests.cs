@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 18 and 20: street elements and the editor's step chain.</summary>
+/// <summary>Street elements and the editor's step chain.</summary>
 public class TrackTests : World
 {
     static StreetElement Element(Spline s)
