@@ -54,7 +54,7 @@ public class CountDown : MonoBehaviour
     {
 
         // Relies on enum order: statuses declared before countDown draw nothing.
-        if ((int)BaseController.c.status < (int)GameStatusEnum.countDown)
+        if (BaseController.c.status < GameStatusEnum.countDown)
         {
             return;
         }

@@ -20,7 +20,7 @@ public class EscScreen : MonoBehaviour
         // Children named OptionButton, ExitButton and SoundOffButton must exist.
         optionButton = transform.Find("OptionButton");
         exitButton = transform.Find("ExitButton");
-        soundButton = (GUIAElement)transform.Find("SoundOffButton").GetComponent<GUIAElement>();
+        soundButton = transform.Find("SoundOffButton").GetComponent<GUIAElement>();
         instance = this;
         // Without an option menu, Exit takes the Option button's slot, and show keeps the Option
         // button hidden.

@@ -380,7 +380,7 @@ public class NetworkController : MonoBehaviour
 				
 				if (NetworkBase.instance.toDebug)
                 {
-	                print("Assign input " + i + " to object " + v + " "+((KeyboardControlled)c).transform.name);
+	                print("Assign input " + i + " to object " + v + " "+c.transform.name);
                 }
             }
         }

@@ -138,10 +138,10 @@ public class NetworkKeyboard : MonoBehaviour
 			foreach(KeyValuePair<KeyCode,bool> k in changedInput)
 			{
 				keyEnumCode = (int)k.Key;
-				stream.Serialize(ref(keyEnumCode));
+				stream.Serialize(ref keyEnumCode);
 
 				bv = k.Value;
-				stream.Serialize(ref(bv));
+				stream.Serialize(ref bv);
 			}
 			changedInput.Clear();
 		}

@@ -32,7 +32,7 @@ public class Utils
 		// overwrites earlier entries.
 		Dictionary<Collider, T1> group=new Dictionary<Collider,T1>();
 
-		T1[] r1=(T1[]) t.GetComponentsInChildren<T1>();
+		T1[] r1=t.GetComponentsInChildren<T1>();
 
 		foreach (			T1 bundle in r1		) {
 			Collider[] cc=bundle.GetComponentsInChildren<Collider>();
@@ -52,7 +52,7 @@ public class Utils
 		
 		Collider[] cs=t.GetComponentsInChildren<Collider>();
 
-		float miny = (float)1e+11; //pow 11
+		float miny = 1e+11f; //pow 11
 		for(int i=0;i<cs.Length;i++){
 			
 			if(cs[i].isTrigger && !useTriggers){
@@ -570,9 +570,9 @@ public class Utils
 	}
 	public static Vector3 Abs (Vector3 v)
 	{
-		v.x = (float)Mathf.Abs (v.x);
-		v.y = (float)Mathf.Abs (v.y);
-		v.z = (float)Mathf.Abs (v.z);
+		v.x = Mathf.Abs (v.x);
+		v.y = Mathf.Abs (v.y);
+		v.z = Mathf.Abs (v.z);
 		return v;
 	}
 
@@ -884,7 +884,7 @@ public class Utils
         }
         else
         {
-            return (Transform)obj[0];
+            return obj[0];
         }
     }
 	/// <summary>

@@ -111,7 +111,7 @@ public class Utils2<T> where T : Component
                     if (((objs[k] as Component).transform.name != name))
                         continue;
 
-                    tsRet[cont++] = (T)(objs[k] as Component);
+                    tsRet[cont++] = (T)objs[k];
                 }
             }
             else
@@ -120,7 +120,7 @@ public class Utils2<T> where T : Component
 
                 for (k = 0; k < objs.Length; k++)
                 {
-                    tsRet[k] = (T)(objs[k] as Component);
+                    tsRet[k] = (T)objs[k];
                 }
             }
             return tsRet;
