@@ -50,8 +50,7 @@ public class BoundUtils
         if(diff.z<0)
             diff.z=-diff.z;
 
-        Bounds b1=new Bounds( (a+b)*0.5f, diff);
-        return b1;
+        return new Bounds( (a+b)*0.5f, diff);
     }
     /// <summary>
     /// Box from a corner and an offset vector; e may point in any direction since MM normalises the
@@ -193,8 +192,6 @@ public class BoundUtils
     public static bool isOnBoundTollerance 
         (Bounds main,Bounds toCheck, out int indexCoord,out int direction)
     {
-        float tollerance= BoundUtils.tollerance;
-        
         Vector3 bump= main.extents + toCheck.extents;
         Vector3 bumpInt = main.extents -toCheck.extents;
 
@@ -260,7 +257,6 @@ public class BoundUtils
     } 
 
     public static bool containsTollerance ( Bounds a, Vector3 b){
-        float tollerance= BoundUtils.tollerance;
         return containsTollerance(a,b,tollerance);
     } 
      
@@ -585,8 +581,7 @@ public class BoundUtils
             vs[i]=toT.InverseTransformPoint(vs[i]);
         }
 
-        Bounds result = BoundUtils.boundFromVectors(vs);
-        return result;
+        return BoundUtils.boundFromVectors(vs);
     }
 
     /// <summary>

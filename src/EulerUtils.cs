@@ -145,9 +145,7 @@ public class EulerUtils : MonoBehaviour {
 	
 	public static Quaternion orientateFollowingZAxisAndPosition(Vector3 origZAxis, Vector3 axis) {
 
-			Quaternion q = Quaternion.FromToRotation (origZAxis, axis);
-	
-			return q;
+			return Quaternion.FromToRotation (origZAxis, axis);
 	}
 	
 	public static void positionObjectOnContact(Transform t, Vector3 point, Vector3 normal) {

@@ -7,7 +7,6 @@ public class SelectTargetForEditorOperation<T> : MonoBehaviour where T:Component
 	public Transform	target;
 
 	public virtual T[] getElements() {
-		T [] s= target.GetComponentsInChildren<T>();
-		return s;
+		return target.GetComponentsInChildren<T>();
 	}
 }

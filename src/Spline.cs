@@ -210,8 +210,7 @@ public class Spline : ScriptableObject, SplineAbstract
             iicd = f(t + 0.01f) - f(t);
         }
 
-        Quaternion ce = Quaternion.LookRotation(iicd, upDir);
-        return ce;
+        return Quaternion.LookRotation(iicd, upDir);
     }
 
     public Quaternion getMainQuaternion(float t)
@@ -226,8 +225,7 @@ public class Spline : ScriptableObject, SplineAbstract
         p = Quaternion.Inverse(q) * p;
         p.y = 0;
         // Vector3.Angle is unsigned (0 to 180), so mirrored points give the same angle.
-        float ang = Vector3.Angle(Vector3.right, p);
-        return ang;
+        return Vector3.Angle(Vector3.right, p);
     }
 
     public float tFromAngle(float angle)
@@ -290,8 +288,7 @@ public class Spline : ScriptableObject, SplineAbstract
     {
         float t = getTFromPoint(p);
 
-        Vector3 v = f(t);
-        return v;
+        return f(t);
     }
 
     public void getSplinePositionCorrespondingToPosition(out Vector3 pOut, out float t, Vector3 p)

@@ -49,8 +49,7 @@ public class Spline3 : ScriptableObject
 
         public float transformInput(float t)
         {
-            float tr = t * t2;
-            return tr;
+            return t * t2;
         }
 
         public float f(float x)
@@ -124,8 +123,7 @@ public class Spline3 : ScriptableObject
             iicd = f(t + 0.01f) - f(t);
         }
 
-        Quaternion ce = Quaternion.LookRotation(iicd, upDir);
-        return ce;
+        return Quaternion.LookRotation(iicd, upDir);
     }
 
 

@@ -138,8 +138,7 @@ public class SplineSimple : ScriptableObject
             iicd = f(t + 0.01f) - f(t);
         }
 
-        Quaternion ce = Quaternion.LookRotation(iicd, upDir);
-        return ce;
+        return Quaternion.LookRotation(iicd, upDir);
     }
 
 

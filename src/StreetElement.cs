@@ -59,10 +59,7 @@ public class StreetElement : ScriptableObject
 
         // Gives the length of b along a, that is |b| times the cosine between them; a zero a gives
         // 0.
-        Vector3 rcpro = Vector3.Project(b, a);
-
-        float r = rcpro.magnitude;
-        return r;
+        return Vector3.Project(b, a).magnitude;
     }
 
 

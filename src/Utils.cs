@@ -637,8 +637,7 @@ public class Utils
 	}
 	public static Vector3 randomVector (Vector3 size)
 	{
-		Vector3 dimR = new Vector3 (UnityEngine.Random.value * size.x, UnityEngine.Random.value * size.y, UnityEngine.Random.value * size.z);
-		return dimR;
+		return new Vector3 (UnityEngine.Random.value * size.x, UnityEngine.Random.value * size.y, UnityEngine.Random.value * size.z);
 	}
 	/// <summary>
 	/// Returns the largest absolute coordinate.
