@@ -505,7 +505,7 @@ public class BoundUtils
         
         Vector3 y= Vector3.up;
         
-        Vector3 z= new Vector3(0,0,1);
+        Vector3 z= Vector3.forward;
         
         int p=0;
         

@@ -143,7 +143,7 @@ public class Spline : ScriptableObject, SplineAbstract
 
         if (!isLinear)
         {
-            Vector3 tot = new Vector3(0, 0, 1);
+            Vector3 tot = Vector3.forward;
 
             float rotationAngle = finalAngle;
             float te1FIRST = rotationAngle * i;
@@ -161,7 +161,7 @@ public class Spline : ScriptableObject, SplineAbstract
     {
         if (!isLinear)
         {
-            Vector3 tot = new Vector3(-1, 0, 0);
+            Vector3 tot = Vector3.left;
             float rotationAngle = finalAngle * i;
 
             //rotazione su la Y

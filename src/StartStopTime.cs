@@ -134,7 +134,7 @@ using System;
                 hTime2 = t;
             }
             t -= hTime2;
-            double d = t / 10000000.0;
+            double d = (double)t / TimeSpan.TicksPerSecond;
             return (float)d;
 
         }

@@ -56,7 +56,7 @@ public class StreetColliderMap : MonoBehaviour {
             // streets are.
             if (map[i] == byte.MaxValue)
             {
-                colors[i] = new Color(0, 0, 0, 0);
+                colors[i] = Color.clear;
             }
             else
                 colors[i] = Color.white;
