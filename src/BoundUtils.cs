@@ -334,20 +334,20 @@ public class BoundUtils
     /// </summary>
     public static Bounds intersection(Bounds a,Bounds b){
               
-        Vector3 maxIntersection2,minIntersection2=Vector3.zero;
+        Vector3 maxIntersection,minIntersection=Vector3.zero;
         
-        maxIntersection2.x =Mathf.Min(a.max.x,b.max.x);
-        minIntersection2.x=Mathf.Max(a.min.x,b.min.x);
+        maxIntersection.x =Mathf.Min(a.max.x,b.max.x);
+        minIntersection.x=Mathf.Max(a.min.x,b.min.x);
         
-        maxIntersection2.y =Mathf.Min(a.max.y,b.max.y);
-        minIntersection2.y=Mathf.Max(a.min.y,b.min.y);
+        maxIntersection.y =Mathf.Min(a.max.y,b.max.y);
+        minIntersection.y=Mathf.Max(a.min.y,b.min.y);
         
-        maxIntersection2.z =Mathf.Min(a.max.z,b.max.z);
-        minIntersection2.z=Mathf.Max(a.min.z,b.min.z);
+        maxIntersection.z =Mathf.Min(a.max.z,b.max.z);
+        minIntersection.z=Mathf.Max(a.min.z,b.min.z);
 
         
         Bounds intersection= new Bounds();
-        intersection.SetMinMax(minIntersection2,maxIntersection2);
+        intersection.SetMinMax(minIntersection,maxIntersection);
         
         return intersection;
     }

@@ -9,7 +9,7 @@ public class InPlayMovungUpInfo : MonoBehaviour
 	public bool startFromScreenPosition = false;
 	public Vector2 screenPosition;
 	
-	float starTime;
+	float startTime;
 	Vector3 origPosition;
 	GUIContent c;
 	Vector2 sz;
@@ -33,7 +33,7 @@ public class InPlayMovungUpInfo : MonoBehaviour
 		sz = s.label.CalcSize(c);
 		c.text = c.text.Replace("_", " ");
 		
-		starTime = Time.time;
+		startTime = Time.time;
 		
 		origPosition.x -= sz.x/2;
         origPosition.y -= sz.y / 2;
@@ -48,7 +48,7 @@ public class InPlayMovungUpInfo : MonoBehaviour
 	{
 		Vector3 p = origPosition;
 
-		p.y-=upSpeed*(Time.time - starTime);
+		p.y-=upSpeed*(Time.time - startTime);
 
 		GUI.Label(new Rect(){x=p.x,y=p.y,width=sz.x,height=sz.y},c,s.label);
 		

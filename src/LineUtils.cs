@@ -131,7 +131,7 @@ public class LineUtils
 		hit.distance = -10;
 		RaycastHit[] rs = Physics.RaycastAll (ray, 1000, flag);
 		int a;
-		int minDistance = -1;
+		int minIndex = -1;
 		// Keeps the nearest qualifying hit, since RaycastAll does not sort its results.
 		for(a = 0; a<rs.Length; a++) {
 			if (rs[a].transform == except1) 
@@ -142,13 +142,13 @@ public class LineUtils
 			if(rs[a].distance > maxDistance)
 				continue;
 			
-			if(minDistance != -1 && rs[a].distance >= rs[minDistance].distance)
+			if(minIndex != -1 && rs[a].distance >= rs[minIndex].distance)
 				continue;
 			
-			minDistance = a;
+			minIndex = a;
 		}
-		if(minDistance!= -1) {
-			hit = rs[minDistance];
+		if(minIndex!= -1) {
+			hit = rs[minIndex];
 			return true;
 		}
 		return false;
@@ -158,7 +158,7 @@ public class LineUtils
 		hit.distance = -10;
 		RaycastHit[] rs = Physics.RaycastAll (ray, 1000, flag);
 		int a;
-		int minDistance = -1;
+		int minIndex = -1;
 		float minLength = 10000f;
 		for(a = 0; a<rs.Length; a++) {
 			// Ties keep the later hit, and only hits within 10000 are considered.
@@ -166,10 +166,10 @@ public class LineUtils
 				continue;
 			
 			minLength = rs[a].distance;
-			minDistance = a;
+			minIndex = a;
 		}
-		if(minDistance!= -1) {
-			hit = rs[minDistance];
+		if(minIndex!= -1) {
+			hit = rs[minIndex];
 			return true;
 		}
 		return false;
@@ -180,17 +180,17 @@ public class LineUtils
 		// Casting length is dir's magnitude, so dir carries both direction and reach.
 		RaycastHit[] rs = Physics.RaycastAll (p1, dir, dir.magnitude, flag );
 		int a;
-		int minDistance = -1;
+		int minIndex = -1;
 		float minLength = 10000f;
 		for(a = 0; a<rs.Length; a++) {
 			if(rs[a].distance > minLength)
 				continue;
 			
 			minLength = rs[a].distance;
-			minDistance = a;
+			minIndex = a;
 		}
-		if(minDistance!= -1) {
-			hit = rs[minDistance];
+		if(minIndex!= -1) {
+			hit = rs[minIndex];
 			return true;
 		}
 		return false;

@@ -35,13 +35,13 @@ public class MeshOnTerrain : EditorOperator
 
 		int startOfZLine;
 		// Rows are dimX cells long, so the row offset starts at minZ times dimX and steps by dimX.
-		int ntmp = th.dimX*borderData.minZ;
-		for(startOfZLine =borderData.minZ; startOfZLine <=borderData.maxZ; startOfZLine++,ntmp+= th.dimX)
+		int rowOffset = th.dimX*borderData.minZ;
+		for(startOfZLine =borderData.minZ; startOfZLine <=borderData.maxZ; startOfZLine++,rowOffset+= th.dimX)
 		{
 			int startOfLine = (int)borderMin[startOfZLine].x;
 			int endOfLine =(int) borderMax[startOfZLine].x;
-			int n=ntmp+startOfLine;
-			int last = ntmp+endOfLine;
+			int n=rowOffset+startOfLine;
+			int last = rowOffset+endOfLine;
 			float height = borderMin[startOfZLine].y -heightToRemove;
 			float incTmp = borderData.increaseZonX;
 			// Walks the row from its min to max x, interpolating height by increaseZonX per cell;

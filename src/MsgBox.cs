@@ -121,7 +121,7 @@ public class MsgBox : MonoBehaviour
 		
 		gameObject.SetActiveRecursively(true);
 		
-		float t = StartStopTime.time2();
+		float t = StartStopTime.realTime();
 		float duration = 1.5f;
 		
 		float endTime = t + duration;
@@ -141,7 +141,7 @@ public class MsgBox : MonoBehaviour
 
 		while(true)
 		{
-			t = StartStopTime.time2();
+			t = StartStopTime.realTime();
 			
 			float p = (endTime - t)/duration;
 			if(p<0)
@@ -176,8 +176,8 @@ public class MsgBox : MonoBehaviour
 		txt.text = text;
 		msgBoxSound.Stop();
 		
-        endTime = StartStopTime.time2() + 1f;
-        while (StartStopTime.time2() < endTime)
+        endTime = StartStopTime.realTime() + 1f;
+        while (StartStopTime.realTime() < endTime)
 		{
 			yield return 0;
 		}

@@ -146,9 +146,9 @@ public class Spline : ScriptableObject, SplineAbstract
             Vector3 tot = Vector3.forward;
 
             float rotationAngle = finalAngle;
-            float te1FIRST = rotationAngle * i;
+            float angleAddition = rotationAngle * i;
 
-            Quaternion dz = Quaternion.AngleAxis(-te1FIRST, Vector3.up);
+            Quaternion dz = Quaternion.AngleAxis(-angleAddition, Vector3.up);
             tot = dz * tot;
             tot = q * tot;
             return tot;
@@ -202,15 +202,15 @@ public class Spline : ScriptableObject, SplineAbstract
     public Quaternion getMainQuaternion(float t, Vector3 upDir)
     {
 
-        Vector3 iicd = f1(t);
+        Vector3 direction = f1(t);
 
 
-        if (iicd.magnitude < 0.01) //discretizzazione della derivata in un punto, facendo il diff del punto successivo
+        if (direction.magnitude < 0.01) //discretizzazione della derivata in un punto, facendo il diff del punto successivo
         {                          //col corrente ()
-            iicd = f(t + 0.01f) - f(t);
+            direction = f(t + 0.01f) - f(t);
         }
 
-        return Quaternion.LookRotation(iicd, upDir);
+        return Quaternion.LookRotation(direction, upDir);
     }
 
     public Quaternion getMainQuaternion(float t)
@@ -259,8 +259,8 @@ public class Spline : ScriptableObject, SplineAbstract
         if (isLinear)
         {
             // Linear t is not clamped. It inverts f only when initialDir has unit length.
-            float num = Vector3.Dot(p - initialPoint, initialDir);
-            float t = num / lenOfLine / factor;
+            float distanceAlongLine = Vector3.Dot(p - initialPoint, initialDir);
+            float t = distanceAlongLine / lenOfLine / factor;
             return t;
         }
         else

@@ -115,15 +115,15 @@ public class Spline3 : ScriptableObject
     public Quaternion getMainQuaternion(float t, Vector3 upDir)
     {
 
-        Vector3 iicd = f1(t);
+        Vector3 direction = f1(t);
 
 
-        if (iicd.magnitude < 0.01) //discretizzazione della derivata in un punto, facendo il diff del punto successivo
+        if (direction.magnitude < 0.01) //discretizzazione della derivata in un punto, facendo il diff del punto successivo
         {                          //col corrente ()
-            iicd = f(t + 0.01f) - f(t);
+            direction = f(t + 0.01f) - f(t);
         }
 
-        return Quaternion.LookRotation(iicd, upDir);
+        return Quaternion.LookRotation(direction, upDir);
     }
 
 

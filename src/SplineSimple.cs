@@ -129,16 +129,16 @@ public class SplineSimple : ScriptableObject
     public Quaternion getMainQuaternion(float t, Vector3 upDir)
     {
 
-        Vector3 iicd = f1(t);
+        Vector3 direction = f1(t);
 
 
         // With zero end slopes f1(0) is zero, so this fallback alone sets the direction there.
-        if (iicd.magnitude < 0.01) //discretizzazione della derivata in un punto, facendo il diff del punto successivo
+        if (direction.magnitude < 0.01) //discretizzazione della derivata in un punto, facendo il diff del punto successivo
         {                          //col corrente ()
-            iicd = f(t + 0.01f) - f(t);
+            direction = f(t + 0.01f) - f(t);
         }
 
-        return Quaternion.LookRotation(iicd, upDir);
+        return Quaternion.LookRotation(direction, upDir);
     }
 
 

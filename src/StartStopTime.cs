@@ -105,7 +105,7 @@ using System;
             }
         }
 
-        public static long hTime2 = -1;
+        public static long realTimeStart = -1;
 
         // we use it since time.time does not work if time.timescale is 0
         public static IEnumerable WaitForSecondsGetEnum(float secToWait)
@@ -125,15 +125,15 @@ using System;
         /// Seconds since the first call, from DateTime ticks at 10,000,000 per second. The first
         /// call returns 0.
         /// </summary>
-        public static float time2()
+        public static float realTime()
         {
             long t = DateTime.Now.Ticks;
 
-            if (hTime2 < 0)
+            if (realTimeStart < 0)
             {
-                hTime2 = t;
+                realTimeStart = t;
             }
-            t -= hTime2;
+            t -= realTimeStart;
             double d = (double)t / TimeSpan.TicksPerSecond;
             return (float)d;
 

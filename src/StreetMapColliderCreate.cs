@@ -60,13 +60,13 @@ public class StreetMapColliderCreate : EditorOperator
 
 
 		int startOfZLine;
-		int ntmp = dimX*borderData.minZ;
-		for(startOfZLine =borderData.minZ; startOfZLine <=borderData.maxZ; startOfZLine++,ntmp+= dimX)
+		int rowOffset = dimX*borderData.minZ;
+		for(startOfZLine =borderData.minZ; startOfZLine <=borderData.maxZ; startOfZLine++,rowOffset+= dimX)
 		{
 			int startOfLine = (int)borderMin[startOfZLine].x;
 			int endOfLine =(int) borderMax[startOfZLine].x;
-			int n=ntmp+startOfLine;
-			int last = ntmp+endOfLine;
+			int n=rowOffset+startOfLine;
+			int last = rowOffset+endOfLine;
             for (; n < last; n++)
             {
                 map[n] = b;  

@@ -400,7 +400,7 @@ public class Utils
 		}
 	}
 
-	public static void drawConnectedPoints2 (Vector3[] controlPoints, Color c) {
+	public static void drawConnectedPointsWithCrosses (Vector3[] controlPoints, Color c) {
 		for (int i = 0; i < controlPoints.Length - 1; i ++) {
 			Debug.DrawLine (controlPoints [i], controlPoints [i + 1], c);
 			drawCross (controlPoints [i], 2, c);
@@ -412,7 +412,7 @@ public class Utils
 	/// len counts segments and must be at most controlPoints.Length - 1. The last point always gets
 	/// its cross whatever len is.
 	/// </summary>
-	public static void drawConnectedPoints2 (Vector3[] controlPoints,int len, Color c) {
+	public static void drawConnectedPointsWithCrosses (Vector3[] controlPoints,int len, Color c) {
 		for (int i = 0; i < len; i ++) {
 			Debug.DrawLine (controlPoints [i], controlPoints [i + 1], c);
 			drawCross (controlPoints [i], 2, c);
@@ -785,10 +785,10 @@ public class Utils
 
     /// <summary>
     /// Counts matches in one pass, then fills an array of exactly that size in a second pass. Both
-    /// passes must use the same test. With stratsWith set, a name matches when it begins with the
+    /// passes must use the same test. With startsWith set, a name matches when it begins with the
     /// given text.
     /// </summary>
-    public static Transform[] findObject(string name, System.Type type, Transform parent, bool includeInactive, bool stratsWith)
+    public static Transform[] findObject(string name, System.Type type, Transform parent, bool includeInactive, bool startsWith)
     {
 		
 
@@ -799,7 +799,7 @@ public class Utils
 			Component[] obj=parent.GetComponentsInChildren(type,includeInactive);
 			if(name!=null){
 				for(int i=0;i<obj.Length;i++){
-					if (stratsWith==false){
+					if (startsWith==false){
 						if(obj[i].transform.name==name){
 							counter++;
 						}
@@ -813,7 +813,7 @@ public class Utils
 				Transform[] ret=new Transform[counter];
 				counter=0;
 				for(int i=0;i<obj.Length;i++){
-					if (stratsWith==false){
+					if (startsWith==false){
 						if(obj[i].transform.name!=name)continue;
 					}
 					else{
@@ -835,7 +835,7 @@ public class Utils
 		}
 		else{
 			// Without a parent the search covers the whole scene, and includeInactive and
-			// stratsWith are not used.
+			// startsWith are not used.
 			UnityEngine.Object[] obj=GameObject.FindObjectsOfType(type);
 			if(obj==null){
 				MonoBehaviour.print("no obj found "+type);

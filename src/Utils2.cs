@@ -9,13 +9,13 @@ public class Utils2<T> where T : Component
 
     // -------- TROVA UN OGGETTO DI TIPO T nel nome DENTRO CUI STANNO
 
-    public static T[] findObject(string name, Transform parent, bool includeInactive, bool stratsWith)
+    public static T[] findObject(string name, Transform parent, bool includeInactive, bool startsWith)
     {
 
         int k;
         int cont = 0;
         Object[] objs;
-        Component[] objs2;
+        Component[] components;
 
         T[] tsRet;
 
@@ -24,10 +24,10 @@ public class Utils2<T> where T : Component
         if (parent != null)
         {
             //prende il primo che si incontra
-            objs2 = parent.GetComponentsInChildren(typeof(T), includeInactive);
+            components = parent.GetComponentsInChildren(typeof(T), includeInactive);
             // The parent's own component, when it has one, comes first and is left out.
             int first = 0;
-            if (objs2.Length > 0 && objs2[0].transform == parent)
+            if (components.Length > 0 && components[0].transform == parent)
                 first = 1;
 
             //se c'è un nome preciso
@@ -36,47 +36,47 @@ public class Utils2<T> where T : Component
 
                 // The counting pass and the filling pass must keep the same start and filter, or
                 // the array size and the writes fall out of step.
-                for (k = first; k < objs2.Length; k++)
+                for (k = first; k < components.Length; k++)
                 {
-                    if (stratsWith == false)
+                    if (startsWith == false)
                     {
-                        if (objs2[k].transform.name == name)
+                        if (components[k].transform.name == name)
                             cont++;
                     }
                     else
                     {
                         // IndexOf returning 0 means the transform name starts with name.
-                        if (objs2[k].transform.name.IndexOf(name) == 0)
+                        if (components[k].transform.name.IndexOf(name) == 0)
                             cont++;
                     }
                 }
 
                 tsRet = new T[cont]; //salta il primo solo se è del parent
                 cont = 0;
-                for (k = first; k < objs2.Length; k++)
+                for (k = first; k < components.Length; k++)
                 {
-                    if (stratsWith == false)
+                    if (startsWith == false)
                     {
-                        if (objs2[k].transform.name == name)
+                        if (components[k].transform.name == name)
                         {
-                            tsRet[cont++] = (T)objs2[k];
+                            tsRet[cont++] = (T)components[k];
                         }
                     }
                     else
                     {
-                        if (objs2[k].transform.name.IndexOf(name) == 0)
+                        if (components[k].transform.name.IndexOf(name) == 0)
                         {
-                            tsRet[cont++] = (T)objs2[k];
+                            tsRet[cont++] = (T)components[k];
                         }
                     }
                 }
             }
             else
             {
-                tsRet = new T[objs2.Length - first]; //salta il primo solo se è del parent
-                for (k = first; k < objs2.Length; k++)
+                tsRet = new T[components.Length - first]; //salta il primo solo se è del parent
+                for (k = first; k < components.Length; k++)
                 {
-                    tsRet[k - first] = (T)objs2[k];
+                    tsRet[k - first] = (T)components[k];
                 }
             }
             return tsRet;
@@ -84,7 +84,7 @@ public class Utils2<T> where T : Component
         }
         else
         {
-            // This branch matches only exact names; stratsWith and includeInactive have no effect
+            // This branch matches only exact names; startsWith and includeInactive have no effect
             // here.
             objs = Object.FindObjectsOfType(typeof(T));
 

@@ -270,6 +270,6 @@ public class FlowTests : World
         Assert.True(w.wait(0.1f));
         Until(() => !w.wait(0.1f), 2);
         Assert.True(w.wait(0.1f));
-        Assert.True(StartStopTime.time2() >= 0);
+        Assert.True(StartStopTime.realTime() >= 0);
     }
 }

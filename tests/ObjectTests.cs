@@ -109,7 +109,7 @@ public class ObjectTests : World
         Utils.drawCross(Vector3.zero, 1, Color.red);
         Utils.drawSquare(Vector3.zero, 1, Color.red);
         Utils.drawBound(new Bounds(Vector3.zero, Vector3.one), Color.red);
-        Utils.drawConnectedPoints2(new[] { Vector3.zero, Vector3.one, Vector3.up }, Color.red);
+        Utils.drawConnectedPointsWithCrosses(new[] { Vector3.zero, Vector3.one, Vector3.up }, Color.red);
         Assert.Equal(3 + 4 + 12 + 2 + 9, Engine.Lines.Count);
         Near(new Vector3(-1, 0, 0), Engine.Lines[0].Key);
         Near(new Vector3(1, 0, -1), Engine.Lines[3].Value);
