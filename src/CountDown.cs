@@ -105,9 +105,9 @@ public class CountDown : MonoBehaviour
 
         totalWidth = totalWidth * 8;
         totalHeigth = totalHeigth * 8;
-        int f = (Screen.width - totalWidth) / 2;
-        int g = (Screen.height - totalHeigth) / 2;
-        Rect rr = new Rect(f, g, totalWidth, totalHeigth);
+        int left = (Screen.width - totalWidth) / 2;
+        int top = (Screen.height - totalHeigth) / 2;
+        Rect rr = new Rect(left, top, totalWidth, totalHeigth);
 
 
         GUI.DrawTexture(rr, images[i]);

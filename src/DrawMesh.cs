@@ -229,13 +229,13 @@ public class DrawMesh {
 		
 		int a = 0;
 		
-		int[] g = m.triangles;
+		int[] triangles = m.triangles;
 		
 		
 		
 		// Reads indices three at a time, one call per triangle of the mesh's combined index list.
-		for (a = 0; a < g.Length; a += 3) {
-			drawTrangle (v [g [a]], v [g [a + 1]], v [g [a + 2]], m, destination, trs,data);
+		for (a = 0; a < triangles.Length; a += 3) {
+			drawTrangle (v [triangles [a]], v [triangles [a + 1]], v [triangles [a + 2]], m, destination, trs,data);
 			
 		}
 		

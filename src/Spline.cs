@@ -92,7 +92,7 @@ public class Spline : ScriptableObject, SplineAbstract
 
     public Vector3 yOffset(float i)
     {
-        Vector3 tot = Vector3.zero; ;
+        Vector3 tot = Vector3.zero;
 
         //gestisce l'angolo di start
         //gestisce il raggio
